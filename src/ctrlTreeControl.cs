@@ -222,7 +222,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 				{
 					if (i.Checked == true)
 					{
-						this.DisplayManager.ShowDisplay(((clsDisplayItem)i.Tag).DisplayName);
+						this.DisplayManager.ShowDisplay(((clsDisplayItem)i.Tag).VariableName);
 						break;
 					}
 				}
@@ -339,20 +339,6 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 		{
 			clsDisplayItem item = new clsDisplayItem(variablename, nodelevel, displayname);
 
-			if (differenceobservevaluelist != null)
-			{
-				clsDeviceValueStateList list = new clsDeviceValueStateList(variablename, differenceobservevaluelist);
-
-				list.DifferentValueCountChanged += new EventHandler(this.DeviceValueStateList_DifferentValueCountChanged);
-
-				this.m_DeviceValueStateList.Add(list);
-
-				if (this.ComponentManager != null)
-				{
-					list.Initialize(this.ComponentManager);
-				}
-			}
-
 			// Level 0 means a top-level button; any other level, including negative values, is
 			// treated as a child.
 			if (item.NodeLevel == 0)
@@ -407,11 +393,35 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 				}
 			}
 
+			// Started once the item is in the tree, so that a value the control system reports at
+			// once can mark it.
+			if (differenceobservevaluelist != null)
+			{
+				clsDeviceValueStateList list = new clsDeviceValueStateList(variablename, differenceobservevaluelist);
+
+				list.DifferentValueCountChanged += new EventHandler(this.DeviceValueStateList_DifferentValueCountChanged);
+
+				this.m_DeviceValueStateList.Add(list);
+
+				if (this.ComponentManager != null)
+				{
+					list.Initialize(this.ComponentManager);
+				}
+			}
+
 			this.AddSDKLabelObserver(item.VariableName, this.m_UpdateDelegate);
 		}
 
 		public void SetChangeSign(string displayname, bool changeflag)
 		{
+			foreach (ctrlTreeButton i in this.m_ButtonList)
+			{
+				if (i.VariableName == displayname)
+				{
+					i.ChangeSignVisible = changeflag;
+					break;
+				}
+			}
 		}
 
 		public void SetSelectedDisplay(string displayname)
