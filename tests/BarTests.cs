@@ -58,9 +58,14 @@ namespace Tests
 			}
 		}
 
+		private static bool Near(Color expected, Color actual)
+		{
+			return (Math.Abs(expected.R - actual.R) < 12) && (Math.Abs(expected.G - actual.G) < 12) && (Math.Abs(expected.B - actual.B) < 12);
+		}
+
 		private static void AssertColor(Color expected, Color actual)
 		{
-			Assert.True((Math.Abs(expected.R - actual.R) < 12) && (Math.Abs(expected.G - actual.G) < 12) && (Math.Abs(expected.B - actual.B) < 12), "expected " + expected + ", painted " + actual);
+			Assert.True(Near(expected, actual), "expected " + expected + ", painted " + actual);
 		}
 
 		[Theory]
@@ -74,7 +79,7 @@ namespace Tests
 			Thread thread = new Thread(() => this.m_ControlSystem.SetValue("V", 2));
 			thread.Start();
 			thread.Join();
-			for (int i = 0; (i < 100) && (Pixel(bar) != CGREEN); i++)
+			for (int i = 0; (i < 100) && !Near(CGREEN, Pixel(bar)); i++)
 			{
 				Application.DoEvents();
 			}
