@@ -13,7 +13,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 {
     /// <summary>
     /// Coloured state bar built on a UserControl. It follows one control-system variable, shows its
-    /// state as a gradient and turns grey while the value is invalid.
+    /// state as a gradient and, with UseValidity set, turns grey while the value is invalid.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(false)]
     public class ctrlBar : System.Windows.Forms.UserControl,  IBaseVariableManager, IXPObserverCallback, IBaseVariable
@@ -249,7 +249,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             }
             if (fInvalidate)
             {
-                if (m_Valid)
+                if (m_Valid || !m_UseValidity)
                 {
                     m_ColorGray = false;
                     // The colour comes from the low four bits only. For example, 0x12 (18) gives

@@ -13,7 +13,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 {
     /// <summary>
     /// Coloured state bar built on a TabControl. It follows one control-system variable, shows its
-    /// state as a gradient and turns grey while the value is invalid.
+    /// state as a gradient and, with UseValidity set, turns grey while the value is invalid.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(false)]
     public class PFTabControl : System.Windows.Forms.TabControl,  IBaseVariableManager, IXPObserverCallback, IBaseVariable
@@ -237,7 +237,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             }
             if (fInvalidate)
             {
-                if (m_Valid)
+                if (m_Valid || !m_UseValidity)
                 {
                     m_ColorGray = false;
                     // Only the low four bits pick the colour. For example, 18 (0x12) shows green
