@@ -79,12 +79,9 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 
         private void DrawBar(Graphics graphic)
         {
-            int width = Width;
-            int Height = base.Height;
-            int i = 0;
             // One pixel is taken off each size so that the one-pixel border drawn on this
             // rectangle stays inside the client area.
-            Rectangle rect = new Rectangle(0, 0, width - 1, Height - 1);
+            Rectangle rect = new Rectangle(0, 0, Width - 1, Height - 1);
             // For a grey state with GrayTransparent set, the fill is skipped. Because the control
             // is Opaque and WS_EX_TRANSPARENT, whatever the parent painted underneath shows
             // through.
@@ -93,25 +90,21 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                 if (Enabled)
                 {
                     GraphicsPath path = new GraphicsPath();
-                    LinearGradientBrush brush = null;
                     path.AddRectangle(rect);
                     // Angle 0 runs the gradient from left to right, from the darker centre colour
                     // to the edge colour. The bell shape with focus 1 places the pure edge colour
                     // at the right side.
-                    brush = new LinearGradientBrush(rect, m_CenterColor, m_Color, 0f);
+                    LinearGradientBrush brush = new LinearGradientBrush(rect, m_CenterColor, m_Color, 0f);
                     brush.SetSigmaBellShape(1, 1f);
                     graphic.FillPath(brush, path);
                     brush.Dispose();
-                    brush = null;
                     path.Dispose();
-                    path = null;
                 }
                 else
                 {
-                    Brush brush2 = new SolidBrush(BackColor);
-                    graphic.FillRectangle(brush2, rect);
-                    brush2.Dispose();
-                    brush2 = null;
+                    Brush brush = new SolidBrush(BackColor);
+                    graphic.FillRectangle(brush, rect);
+                    brush.Dispose();
                 }
             }
             Pen pen = new Pen(Color.Black);
@@ -119,7 +112,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             {
                 graphic.DrawRectangle(pen, rect);
             }
-            for (i = 0; i < m_BarPos.Length; i++)
+            for (int i = 0; i < m_BarPos.Length; i++)
             {
                 // A zero or negative entry means no divider. Positive entries are x positions in
                 // pixels, and each line spans the full height.
@@ -129,7 +122,6 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                 }
             }
             pen.Dispose();
-            pen = null;
         }
 
         protected override CreateParams CreateParams
@@ -137,20 +129,18 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             get
             {
                 // Add WS_EX_TRANSPARENT extended style
-                var e = base.CreateParams;
+                var cp = base.CreateParams;
                 
                 // The parent and lower siblings are painted first, so any area DrawBar leaves
                 // untouched shows them.
-                e.ExStyle |= 0x00000020;
-                return e;
+                cp.ExStyle |= 0x00000020;
+                return cp;
             }
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            Graphics graphics = e.Graphics;
-
-            DrawBar(graphics);
+            DrawBar(e.Graphics);
 
             // Called after DrawBar, so Paint event handlers draw on top of the bar.
             base.OnPaint(e);

@@ -93,12 +93,9 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 
         private void DrawBar(Graphics graphic)
         {
-            int width = Width;
-            int Height = base.Height;
-            int i = 0;
             // Width and height are reduced by one so that the one-pixel border drawn around this
             // rectangle fits inside the client area.
-            Rectangle rect = new Rectangle(0, 0, width - 1, Height - 1);
+            Rectangle rect = new Rectangle(0, 0, Width - 1, Height - 1);
             // Grey with GrayTransparent set leaves the area unfilled. Because the control is
             // Opaque and WS_EX_TRANSPARENT, the parent's painting shows through.
             if ((!m_ColorGray) || (!m_GrayTransparent))
@@ -106,25 +103,21 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                 if (Enabled)
                 {
                     GraphicsPath path = new GraphicsPath();
-                    LinearGradientBrush brush = null;
                     path.AddRectangle(rect);
                     // At angle 0 the gradient goes from left to right, from the darker centre
                     // colour to the edge colour. The bell shape with focus 1 puts the pure edge
                     // colour at the right edge.
-                    brush = new LinearGradientBrush(rect, m_CenterColor, m_Color, 0f);
+                    LinearGradientBrush brush = new LinearGradientBrush(rect, m_CenterColor, m_Color, 0f);
                     brush.SetSigmaBellShape(1, 1f);
                     graphic.FillPath(brush, path);
                     brush.Dispose();
-                    brush = null;
                     path.Dispose();
-                    path = null;
                 }
                 else
                 {
-                    Brush brush2 = new SolidBrush(BackColor);
-                    graphic.FillRectangle(brush2, rect);
-                    brush2.Dispose();
-                    brush2 = null;
+                    Brush brush = new SolidBrush(BackColor);
+                    graphic.FillRectangle(brush, rect);
+                    brush.Dispose();
                 }
             }
             Pen pen = new Pen(Color.Black);
@@ -132,7 +125,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             {
                 graphic.DrawRectangle(pen, rect);
             }
-            for (i = 0; i < m_BarPos.Length; i++)
+            for (int i = 0; i < m_BarPos.Length; i++)
             {
                 // Entries of 0 or less draw no divider. A positive entry is an x position in
                 // pixels, and its line runs the full height.
@@ -142,7 +135,6 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                 }
             }
             pen.Dispose();
-            pen = null;
         }
 
         protected override CreateParams CreateParams
@@ -150,19 +142,17 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             get
             {
                 // Add WS_EX_TRANSPARENT extended style
-                CreateParams e = base.CreateParams;
+                CreateParams cp = base.CreateParams;
                 // Lower siblings and the parent paint first, so any area that DrawBar leaves
                 // untouched shows them.
-                e.ExStyle |= 0x00000020;
-                return e;
+                cp.ExStyle |= 0x00000020;
+                return cp;
             }
         }
 
         protected override void OnPaint(PaintEventArgs e)
         {
-            Graphics graphics = e.Graphics;
-
-            DrawBar(graphics);
+            DrawBar(e.Graphics);
 
             // Runs after DrawBar, so Paint event handlers draw over the bar.
             base.OnPaint(e);
@@ -174,7 +164,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
         {
         }
         #pragma warning disable RECS0029
-                void IBaseVariableManager.InitializeControl(IXPComponentManager componentmanager, IBaseDisplayManager displaymanager)
+        void IBaseVariableManager.InitializeControl(IXPComponentManager componentmanager, IBaseDisplayManager displaymanager)
         {
             // Registration happens on the first call only. VariableName and AccessType set
             // afterwards do not change the subscription.
