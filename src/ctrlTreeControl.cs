@@ -98,10 +98,10 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 		/// </summary>
 		private void UpdateButtonDifferentStateVisible(clsDeviceValueStateList list)
 		{
-			bool flag = (this.ConnectionStatus == enumSDKConnectionState.CS_ON);
-			if (flag)
+			bool visible = (this.ConnectionStatus == enumSDKConnectionState.CS_ON);
+			if (visible)
 			{
-				flag = (list.DifferentValueCount > 0);
+				visible = (list.DifferentValueCount > 0);
 			}
 
 			lock (this.m_LockObject)
@@ -112,9 +112,9 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 					// variable name as its display name.
 					if (i.VariableName == list.DisplayName)
 					{
-						if (i.DifferentState != flag)
+						if (i.DifferentState != visible)
 						{
-							i.DifferentState = flag;
+							i.DifferentState = visible;
 							if (this._LabelUpdate != null)
 							{
 								this._LabelUpdate(i, new EventArgs());
@@ -127,9 +127,9 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 						if (j.VariableName == list.DisplayName)
 						{
 
-							if (j.DifferentState != flag)
+							if (j.DifferentState != visible)
 							{
-								j.DifferentState = flag;
+								j.DifferentState = visible;
 								if (this._LabelUpdate != null)
 								{
 									this._LabelUpdate(j, new EventArgs());
@@ -146,9 +146,9 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 			{
 				if (i.VariableName == list.DisplayName)
 				{
-					if (i.DifferentStateVisible != flag)
+					if (i.DifferentStateVisible != visible)
 					{
-						i.DifferentStateVisible = flag;
+						i.DifferentStateVisible = visible;
 					}
 					break;
 				}
@@ -280,9 +280,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 			{
 				if (button.Checked == true)
 				{
-					bool flag = false;
-					flag = this.DisplayManager.ShowDisplay(((clsDisplayItem)button.Tag).VariableName);
-					if (flag == true)
+					if (this.DisplayManager.ShowDisplay(((clsDisplayItem)button.Tag).VariableName))
 					{
 						try
 						{
