@@ -22,7 +22,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 		/// <summary>
 		/// Hides the base property so designers cannot change the style; setting it has no effect.
 		/// </summary>
-		public System.Windows.Forms.FlatStyle FlatStyle
+		public new System.Windows.Forms.FlatStyle FlatStyle
 		{
 			get
 			{
